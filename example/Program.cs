@@ -1,0 +1,3 @@
+using UnityEngine;
+
+SnakeContorller snake = Scene.Build();

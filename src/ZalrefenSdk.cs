@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ZalrefenSdk : MonoBehaviour {
+  public string productName;
+}
