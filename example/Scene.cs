@@ -11,14 +11,15 @@ public static class Scene {
     PhotonNetwork.playerName = "Player";
     new GameObject("Main Camera") { tag = "MainCamera" };
     new GameObject("_Manager");
-    new GameObject("Scoreboard").AddComponent<WorldTextManager>().txtName =
-      Enumerable.Range(0, 4).Select(i => new GameObject("Name" + i).AddComponent<Text>()).ToArray();
+    Text[] names = Enumerable.Range(0, 4).Select(i => new GameObject("Name" + i).AddComponent<Text>()).ToArray();
+    foreach (Text name in names) name.enabled = false;
+    new GameObject("Scoreboard").AddComponent<WorldTextManager>().txtName = names;
 
     GameObject tail = Engine.Prefab(new GameObject("Tail") { tag = "Tail" });
     tail.AddComponent<SnakeBody>();
     new GameObject("Glow").transform.parent = tail.transform;
     tail.transform.FindChild("Glow").gameObject.SetActive(false);
-    GameObject[] food = Enumerable.Range(0, 4).Select(i => Engine.Prefab(new GameObject("Food" + i))).ToArray();
+    GameObject[] food = Enumerable.Range(0, 4).Select(i => Engine.Prefab(new GameObject("Food" + i) { tag = "Food" })).ToArray();
     GameObject[] death = Enumerable.Range(0, 2).Select(i => Engine.Prefab(new GameObject("Death" + i))).ToArray();
 
     return Snake("Player", true, Vector3.zero, tail.transform, food, death);

@@ -18,13 +18,14 @@ public class Object {
 
   public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
     var copy = Copy(original as GameObject ?? ((Component)(Object)original).gameObject, null);
+    copy.name += "(Clone)";
     copy.transform.position = position;
     copy.transform.rotation = rotation;
     return (T)(original is GameObject ? copy : (Object)copy.transform);
   }
 
   static GameObject Copy(GameObject original, Transform parent) {
-    var copy = new GameObject(original.name + "(Clone)") { tag = original.tag, activeSelf = original.activeSelf };
+    var copy = new GameObject(original.name) { tag = original.tag, activeSelf = original.activeSelf };
     foreach (var c in original.components.Skip(1)) {
       var component = (Component)c.MemberwiseClone();
       component.gameObject = copy;
