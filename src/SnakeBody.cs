@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A tail piece. It follows the piece ahead of it in its head's bodyParts (the head itself for the
-/// first) over the head's bodyPartOverTimeFollow.
+/// A tail piece: follows the one ahead of it in its head's bodyParts, or the head for the first.
 /// </summary>
 public class SnakeBody : MonoBehaviour {
   public Transform head;

@@ -98,6 +98,7 @@ void Start () {
 
     if (photonView.isMine) {
         Minimap.GetComponent<SpriteRenderer>().sprite = MapIndicator;
+        FindObjectOfType<WorldTextManager>().SendMessage("AddNewItem", PhotonNetwork.playerName, SendMessageOptions.DontRequireReceiver);
 
     }
 
@@ -130,8 +131,8 @@ void Start () {
 
     V = CrossPlatformInputManager.GetAxis("Vertical");
     H = CrossPlatformInputManager.GetAxis("Horizontal");
-    // Angle keeps its last value unless both axes are non-zero.
-    if (photonView.isMine == true && V != 0 && H != 0)
+    // Angle keeps its last value while both axes are zero.
+    if (photonView.isMine == true && (V != 0 || H != 0))
     {
 
       // The head faces along transform.up, hence Atan2(-H, V). For example, H = 1 and V = 1 gives
@@ -171,6 +172,23 @@ void Start () {
 
 
 
+
+      if (hit.transform.tag == "Food")
+      {
+        Destroy(hit.transform.gameObject);
+        FoodCounter++;
+        if (photonView.isMine)
+        {
+          FindObjectOfType<WorldTextManager>().SendMessage("updateOnlyScore", FoodCounter, SendMessageOptions.DontRequireReceiver);
+          FindObjectOfType<WorldTextManager>().SendMessage("UpdateScore", PhotonNetwork.playerName, SendMessageOptions.DontRequireReceiver);
+        }
+        if (SizeUp(FoodCounter))
+        {
+          Transform part = Instantiate(Tail, bodyParts[bodyParts.Count - 1].position, Quaternion.identity);
+          part.GetComponent<SnakeBody>().head = transform;
+          bodyParts.Add(part);
+        }
+      }
 
       // Objects tagged "Finish" mark the border.
       if (hit.transform.tag == "Finish")

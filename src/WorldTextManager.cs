@@ -38,6 +38,7 @@ public class WorldTextManager : MonoBehaviour {
     if (strPlayers.Contains(name))
     {
       strPlayers.Remove(name);
+      txtName[strPlayers.Count].enabled = false;
     }
 
 

@@ -17,22 +17,21 @@ public class Object {
   public static bool operator !(Object obj) => obj == null || obj.destroyed;
 
   public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-    var copy = Copy(original as GameObject ?? ((Component)(Object)original).gameObject, null);
+    var copy = Copy(original as GameObject ?? ((Component)(Object)original).gameObject);
     copy.name += "(Clone)";
     copy.transform.position = position;
     copy.transform.rotation = rotation;
     return (T)(original is GameObject ? copy : (Object)copy.transform);
   }
 
-  static GameObject Copy(GameObject original, Transform parent) {
+  static GameObject Copy(GameObject original) {
     var copy = new GameObject(original.name) { tag = original.tag, activeSelf = original.activeSelf };
     foreach (var c in original.components.Skip(1)) {
       var component = (Component)c.MemberwiseClone();
       component.gameObject = copy;
       copy.components.Add(component);
     }
-    if (parent != null) copy.transform.parent = parent;
-    original.transform.children.ForEach(c => Copy(c.gameObject, copy.transform));
+    original.transform.children.ForEach(c => Copy(c.gameObject).transform.parent = copy.transform);
     return copy;
   }
 
@@ -93,7 +92,8 @@ public class Component : Object {
 
   public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-  public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
+  public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
+    gameObject.SendMessage(methodName, value, options);
 }
 
 public class Transform : Component {
@@ -149,6 +149,7 @@ public static class Engine {
     routines.Clear();
     Input.axes.Clear();
     Input.held.Clear();
+    Input.last.Clear();
     Time.timeScale = 1;
   }
 
