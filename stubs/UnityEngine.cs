@@ -120,10 +120,10 @@ public class Behaviour : Component {
 public class MonoBehaviour : Behaviour {
   internal bool started;
 
-  public void StartCoroutine(IEnumerator routine) => Engine.Step(new Engine.Routine { owner = this, it = routine });
+  public void StartCoroutine(IEnumerator routine) => Engine.Begin(this, null, routine);
 
   public void StartCoroutine(string methodName, object value = null) =>
-    Engine.Step(new Engine.Routine { owner = this, name = methodName, it = (IEnumerator)Engine.Call(this, methodName, value) });
+    Engine.Begin(this, methodName, (IEnumerator)Engine.Call(this, methodName, value));
 
   public void StopCoroutine(string methodName) {
     foreach (var r in Engine.routines.Where(r => r.owner == this && r.name == methodName)) r.stopped = true;
@@ -193,8 +193,13 @@ public static class Engine {
     }
   }
 
-  internal static void Step(Routine r) {
-    if (!routines.Contains(r)) routines.Add(r);
+  internal static void Begin(MonoBehaviour owner, string name, IEnumerator it) {
+    var r = new Routine { owner = owner, name = name, it = it };
+    routines.Add(r);
+    Step(r);
+  }
+
+  static void Step(Routine r) {
     if (!r.it.MoveNext()) r.stopped = true;
     r.frame = frame;
     r.wake = r.it.Current is WaitForSeconds w ? time + w.seconds : time;
