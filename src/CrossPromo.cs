@@ -116,6 +116,7 @@ public class CrossPromo : MonoBehaviour  {
 		}
 		Debug.Log("thumb done loading.. setting now");
 		GameObject.Find ("PromoImage").GetComponent<RawImage>().texture = this.www.texture;
+		StopAllCoroutines ();
 		StartCoroutine ("startTyping");
 
 		GetComponent<CanvasGroup> ().alpha = 1;

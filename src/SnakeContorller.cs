@@ -105,14 +105,14 @@ void Start () {
   }
   void OnApplicationPause(bool Paused) {
 
-    if (photonView.isMine == true)
+    if (photonView.isMine == true && Paused)
     {
 
       // Buffered, so players who join later also remove this snake.
       photonView.RPC("Paused", PhotonTargets.AllBuffered);
+      MainMenu.SendMessage("GamePaused");
 
     }
-    MainMenu.SendMessage("GamePaused");
   }
 
   // Update is called once per frame
@@ -160,7 +160,7 @@ void Start () {
 
         // Tail pieces whose SnakeBody.head is this head are skipped, so a snake never dies on its
         // own body.
-        if (hit.transform.gameObject.GetComponent<SnakeBody>().head != gameObject.transform)
+        if (photonView.isMine && hit.transform.gameObject.GetComponent<SnakeBody>().head != gameObject.transform)
         {
           MainMenu.SendMessage("GameOver");
           FindObjectOfType<WorldTextManager>().SendMessage("RemoveItem", PhotonNetwork.playerName, SendMessageOptions.DontRequireReceiver);
@@ -191,7 +191,7 @@ void Start () {
       }
 
       // Objects tagged "Finish" mark the border.
-      if (hit.transform.tag == "Finish")
+      if (photonView.isMine && hit.transform.tag == "Finish")
       {
         MainMenu.SendMessage("GameOver");
         photonView.RPC("Died", PhotonTargets.AllBuffered);
@@ -254,11 +254,11 @@ void Start () {
       Instantiate(DeathObj[UnityEngine.Random.Range(0, 2)], item.position, Quaternion.identity);
       Destroy(item.gameObject);
 
-      /// destroy main head
-      if (photonView.isMine) {
-                PhotonNetwork.Destroy(this.gameObject);
-            }
+    }
 
+    /// destroy main head
+    if (photonView.isMine) {
+      PhotonNetwork.Destroy(this.gameObject);
     }
   }
 

@@ -83,7 +83,7 @@ public class WorldTextManager : MonoBehaviour {
     for (int i = 0; i <= strPlayers.Count - 1; i++)
     {
 
-      if (strPlayers[i].Contains(name) )
+      if (strPlayers[i] == name )
       {
         txtName[i].text = name + " " + score;
       }

@@ -11,6 +11,7 @@ public class ZalrefenAutoType : MonoBehaviour {
 		message = messg;
 
 		txt.text = string.Empty;
+		StopAllCoroutines ();
 		StartCoroutine (TypeText (txt));
 	}
 	private IEnumerator TypeText(Text txt) {

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 
 namespace UnityEngine;
@@ -74,11 +73,8 @@ public class GameObject : Object {
     return c;
   }
 
-  public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-    var receivers = components.OfType<MonoBehaviour>().Where(b => Engine.Method(b, methodName) != null).ToList();
-    receivers.ForEach(b => Engine.Call(b, methodName, value));
-    if (receivers.Count == 0 && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-  }
+  public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
+    components.OfType<MonoBehaviour>().ToList().ForEach(b => Engine.Call(b, methodName, value));
 
   public static GameObject Find(string name) => all.Find(g => g.activeSelf && g.name == name);
 
@@ -128,6 +124,8 @@ public class MonoBehaviour : Behaviour {
   public void StopCoroutine(string methodName) {
     foreach (var r in Engine.routines.Where(r => r.owner == this && r.name == methodName)) r.stopped = true;
   }
+
+  public void StopAllCoroutines() => Engine.routines.ForEach(r => r.stopped |= r.owner == this);
 }
 
 public static class Engine {
@@ -344,7 +342,7 @@ public class WaitForSeconds {
 
 public class Texture : Object { }
 
-// Reads the address at once: http(s), file, or a path relative to the program's folder.
+// Reads a file at once: a path relative to the program's folder, or a file URL.
 public class WWW {
   readonly string url;
   readonly byte[] bytes;
@@ -355,8 +353,7 @@ public class WWW {
   public WWW(string url) {
     this.url = url;
     try {
-      var uri = new Uri(new Uri(AppContext.BaseDirectory), url);
-      bytes = uri.IsFile ? File.ReadAllBytes(uri.LocalPath) : new HttpClient().GetByteArrayAsync(uri).Result;
+      bytes = File.ReadAllBytes(new Uri(new Uri(AppContext.BaseDirectory), url).LocalPath);
     } catch (Exception e) {
       error = e.Message;
     }

@@ -93,10 +93,12 @@ public class GameTests {
     SnakeContorller snake = Scene.Build();
     Play(1);
     snake.transform.position = snake.bodyParts[3].position - new Vector3(0, 1, 0);
+    SnakeContorller rival = Find<SnakeContorller>("Rival");
+    rival.transform.position = snake.bodyParts[3].position - rival.transform.up;
     Play(1);
-    Assert.False(!snake);
+    Assert.False(!snake || !rival || MenuShown);
     Transform[] body = snake.bodyParts.ToArray();
-    snake.transform.position = Find<SnakeContorller>("Rival").bodyParts[3].position - new Vector3(0, 1, 0);
+    snake.transform.position = rival.bodyParts[3].position - new Vector3(0, 1, 0);
     Play(1);
     Assert.True(!snake);
     Assert.All(body, part => Assert.True(!part));
@@ -105,10 +107,13 @@ public class GameTests {
     Assert.Equal(8, Named("Death").Length);
 
     snake = Scene.Build();
-    snake.transform.position = new Vector3(0, 146.5f, 0);
+    rival = Find<SnakeContorller>("Rival");
+    rival.transform.position = snake.transform.position = new Vector3(0, 146.5f, 0);
+    snake.bodyParts.Clear();
     Play(1);
     Assert.True(!snake);
     Assert.True(MenuShown);
+    Assert.False(!rival.bodyParts[0]);
   }
 
   [Fact]
@@ -122,6 +127,9 @@ public class GameTests {
     snake = Scene.Build();
     Transform[] body = snake.bodyParts.ToArray();
     Play(1);
+    snake.SendMessage("OnApplicationPause", false);
+    GameObject.Find("Rival").SendMessage("OnApplicationPause", true);
+    Assert.False(!snake || MenuShown);
     snake.SendMessage("OnApplicationPause", true);
     Assert.True(!snake);
     Assert.All(body, part => Assert.True(!part));
@@ -149,6 +157,8 @@ public class GameTests {
     Assert.True(canvas.enabled);
     Assert.True(promo.btnClose.activeSelf);
     Assert.Equal(1, Time.timeScale);
+    Play(30);
+    promo.showZalrefenAds();
     Play(200);
     Assert.Equal(0, Time.timeScale);
     XmlNode game = feed.SelectSingleNode($"games/game[promoText='{Find<Text>("PromoText").text}']");
@@ -159,9 +169,6 @@ public class GameTests {
     Assert.False(canvas.enabled);
     Play(2);
     Assert.True(output.ToString().Split("Loaded following XML").Length > asked);
-    promo.showZalrefenAds();
-    promo.closePromoGame();
-    Assert.False(canvas.enabled);
     Assert.Equal(0, promo.GetComponent<CanvasGroup>().alpha);
 
     Scene.Build();
@@ -177,6 +184,8 @@ public class GameTests {
   public void AutoTypeWritesOneLetterEachPause () {
     Scene.Build();
     Text text = Find<Text>("AutoType");
+    Find<ZalrefenAutoType>("AutoType").typeText(text, "xy");
+    Play(8);
     Find<ZalrefenAutoType>("AutoType").typeText(text, "abc");
     Play(8);
     Assert.Equal("a", text.text);
