@@ -160,7 +160,7 @@ void Start () {
 
         // Tail pieces whose SnakeBody.head is this head are skipped, so a snake never dies on its
         // own body.
-        if (photonView.isMine && hit.transform.gameObject.GetComponent<SnakeBody>().head != gameObject.transform)
+        if (photonView.isMine && hit.transform.GetComponent<SnakeBody>().head != transform)
         {
           MainMenu.SendMessage("GameOver");
           FindObjectOfType<WorldTextManager>().SendMessage("RemoveItem", PhotonNetwork.playerName, SendMessageOptions.DontRequireReceiver);
@@ -333,7 +333,7 @@ void Start () {
           if (transform.position.y > -148)
     {
       // Index 0 to 3, so FoodPrefab needs four entries.
-      var newFood = Instantiate(FoodPrefab[UnityEngine.Random.Range(0, 4)], finalPos, Quaternion.identity) as GameObject;
+      Instantiate(FoodPrefab[UnityEngine.Random.Range(0, 4)], finalPos, Quaternion.identity);
     }
 
 		StopCoroutine("CallFood");
@@ -406,12 +406,6 @@ return false;
   void Rotation() {
 
 
-    Quaternion target = Quaternion.Euler(
-          new Vector3(
-          transform.rotation.x * 5,
-          transform.rotation.y * 5,
-          Angle
-          ));
     transform.rotation = Quaternion.Euler(new Vector3(transform.rotation.x, transform.rotation.y, Angle));
 
 
@@ -420,12 +414,12 @@ return false;
 
   void CameraFollow() {
 
-    Transform target = GameObject.FindGameObjectWithTag("MainCamera").gameObject.transform;
+    Transform target = GameObject.FindGameObjectWithTag("MainCamera").transform;
     Vector3 velocity = Vector3.zero;
 
 
     // z stays at -10 so the camera remains in front of the play plane.
-    target.position = Vector3.SmoothDamp(target.position, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, -10), ref velocity, SmoothTime);
+    target.position = Vector3.SmoothDamp(target.position, new Vector3(transform.position.x, transform.position.y, -10), ref velocity, SmoothTime);
   }
 
 
@@ -520,16 +514,16 @@ return false;
   {
 
     // Drops the last tail piece and leaves food in its place. bodyParts must not be empty.
-    int BodyPartCount = bodyParts.Count - 1;
-    Transform trans = bodyParts[BodyPartCount].transform;
+    int lastIndex = bodyParts.Count - 1;
+    Transform trans = bodyParts[lastIndex];
 
 
-    GameObject foodObj = (GameObject)Instantiate(FoodPrefab[UnityEngine.Random.Range(0, 4)], trans.position, Quaternion.identity);
+    Instantiate(FoodPrefab[UnityEngine.Random.Range(0, 4)], trans.position, Quaternion.identity);
 
 
 
 
-    bodyParts.RemoveAt(BodyPartCount);
+    bodyParts.RemoveAt(lastIndex);
     Destroy(trans.gameObject);
     FoodCounter--;
   }
