@@ -45,8 +45,8 @@ public class WorldTextManager : MonoBehaviour {
     // txtName needs at least as many entries as there are players.
     for (int i = 0; i < strPlayers.Count; i++)
     {
-      txtName[i].enabled = (true);
-      txtName[i].text = (strPlayers[i]);
+      txtName[i].enabled = true;
+      txtName[i].text = strPlayers[i];
     }
     Debug.Log("new player " + name + " added removed");
   }
@@ -63,8 +63,8 @@ public class WorldTextManager : MonoBehaviour {
 
     for (int i = 0; i <= strPlayers.Count - 1; i++)
     {
-      txtName[i].enabled = (true);
-      txtName[i].text = (strPlayers[i]);
+      txtName[i].enabled = true;
+      txtName[i].text = strPlayers[i];
     }
   }
 
